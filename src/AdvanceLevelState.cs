@@ -40,7 +40,7 @@ namespace Pong
         public void Draw()
         {
             // Stretched to the fixed 800x600 back buffer set up in MainGame.
-            game.spriteBatch.Draw(background, new Microsoft.Xna.Framework.Rectangle(0, 0, 800, 600), Microsoft.Xna.Framework.Graphics.Color.White);
+            game.spriteBatch.Draw(background, new Microsoft.Xna.Framework.Rectangle(0, 0, 800, 600), Microsoft.Xna.Framework.Color.White);
         }
     }
 }

@@ -37,10 +37,10 @@ namespace Pong
 
         public void Draw()
         {
-            game.spriteBatch.Draw(m_backgroundTexture, Vector2.Zero, Microsoft.Xna.Framework.Graphics.Color.White);
+            game.spriteBatch.Draw(m_backgroundTexture, Vector2.Zero, Microsoft.Xna.Framework.Color.White);
             // Vector4 components above 1 are clamped, so the RGB channels saturate to white and
             // only the 0.7 alpha has an effect.
-            Microsoft.Xna.Framework.Graphics.Color me = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(90.0f, 101.0f, 117.0f, (0.7f)));
+            Microsoft.Xna.Framework.Color me = new Microsoft.Xna.Framework.Color(new Vector4(90.0f, 101.0f, 117.0f, (0.7f)));
             game.spriteBatch.DrawString(font, Str, new Vector2(150, 140), me);
         }
 

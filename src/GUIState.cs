@@ -75,7 +75,7 @@ namespace Pong
             {
                 int backWidth = MainGame.SCREEN_WIDTH - 80;
                 int backHeight = MainGame.SCREEN_HEIGHT - 50;
-                controlsBackTexture = new Texture2D(game.GraphicsDevice, backWidth, backHeight, 1, TextureUsage.None, SurfaceFormat.Color);
+                controlsBackTexture = new Texture2D(game.GraphicsDevice, backWidth, backHeight, false, SurfaceFormat.Color);
             }
 
 

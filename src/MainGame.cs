@@ -179,6 +179,7 @@ namespace Pong
             // Stored statically so states and objects can read the frame time through
             // MainGame.gameTime.
             gameTime = time;
+            StateChangeAlert();
             StorageHandler.update(time);
             StateManager.CurrentTime = (float)gameTime.TotalGameTime.TotalSeconds;
             // Input is polled before the state update so the current frame's presses are seen.

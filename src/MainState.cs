@@ -177,7 +177,7 @@ namespace Pong
         {
             powerMeter.Update(pongLost);
 
-            if (powerMeter.Reward() != PowerMeter.Mods.NOTHING)
+            if (powerMeter.Reward() != PowerMeter.Powerups.NONE)
             {
                 givePowerup();
             }
@@ -236,7 +236,7 @@ namespace Pong
             // && binds tighter than ||, so this reads (!pongLost && !shipFreeze) || reward. While
             // a power meter reward is active, the ship can move and shoot even during the freeze
             // after a lost ball or a hit.
-            if (!pongLost && !shipFreeze || powerMeter.Reward() != PowerMeter.Mods.NOTHING)
+            if (!pongLost && !shipFreeze || powerMeter.Reward() != PowerMeter.Powerups.NONE)
             {
                 //Reset the players movement speed
                 playerShip.MoveVector = Vector2.Zero;
@@ -483,7 +483,7 @@ namespace Pong
                 //Convert it to positive range 
                 cos = (cos + 1) / 2;
 
-                if (powerMeter.Reward() == PowerMeter.Mods.NOTHING)
+                if (powerMeter.Reward() == PowerMeter.Powerups.NONE)
                 {
                     spriteColor = new Vector3(1f, cos, cos);
                 }
