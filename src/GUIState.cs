@@ -245,9 +245,7 @@ namespace Pong
                 buttons[3].Text = highScoresStr;
                 buttons[4].Text = exitToMenu;
             }
-            // timeOfReportNotice is not refreshed here, so this text lasts only as long as the
-            // previous notice's remaining lifespan.
-            reportInformation = "Game Over!";
+            setReportString("Game Over!");
         }
 
 		public static void setControls()
