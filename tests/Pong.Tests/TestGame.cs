@@ -43,7 +43,6 @@ namespace Pong.Tests
             ControlsState.setType(1);
             Menu.ClearReport();
             SoundEngine.loop = false;
-            StorageHandler.SaveDevice = null;
             StorageHandler.sharedSaveDevice = new SharedSaveDevice();
             StorageHandler.failedToSelectDevice = false;
             StorageHandler.deviceRemoved = false;
@@ -105,7 +104,6 @@ namespace Pong.Tests
             Array.Clear(Enemies);
             Wait(0.6);
         }
-
 
         public static GamePadState Pad(params Buttons[] buttons)
         {
