@@ -70,10 +70,10 @@ namespace Pong
                     m_currentControllerState[i] = GamePad.GetState((PlayerIndex)i);
                 }
             }
-            else if (!m_selectCurrentControllerState.IsConnected)
+            else if (m_selectLastControllerState.IsConnected && !m_selectCurrentControllerState.IsConnected)
             {
                 // During play, losing the selected controller's connection forces the pause
-                // screen.
+                // screen; playing without a controller does not.
                 GUIState.setPause();
                 StateManager.CurrentState = StateManager.GameStates.PAUSESTATE;
             }

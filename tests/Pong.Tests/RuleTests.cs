@@ -343,10 +343,15 @@ namespace Pong.Tests
         }
 
         [Fact]
-        public void Pause_WhenTheControllerIsDisconnected()
+        public void Pause_WhenTheControllerIsDisconnectedButNotWhenThereIsNone()
         {
             game = TestGame.Start();
+            game.PadConnected = false;
             game.StartPlay();
+            Assert.Equal(States.MAINSTATE, StateManager.CurrentState);
+
+            game.PadConnected = true;
+            game.Frame();
             game.PadConnected = false;
             game.Frame();
             Assert.Equal(States.PAUSESTATE, StateManager.CurrentState);
