@@ -65,7 +65,8 @@ namespace Pong
         public static void SelectStorageDevice(MainGame game)
         {
             // A new device replaces the current one on every call, including retries from save and
-            // load; each call adds another component and subscribes fresh handlers.
+            // load; the old component is dropped first, so only the new one raises events.
+            game.Components.Remove(sharedSaveDevice);
             sharedSaveDevice = new SharedSaveDevice();
             try
             {
@@ -97,9 +98,10 @@ namespace Pong
                     });
 
                 sharedSaveDevice.PromptForDevice();
-                // SaveDevice is set only if prompting does not throw; a failure leaves
-                // failedToSelectDevice set, and nothing here clears it.
+                // SaveDevice is set only if prompting does not throw; a failure sets
+                // failedToSelectDevice until a later prompt succeeds.
                 SaveDevice = sharedSaveDevice;
+                failedToSelectDevice = false;
             }
             catch
             {

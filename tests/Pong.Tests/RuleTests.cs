@@ -343,6 +343,19 @@ namespace Pong.Tests
         }
 
         [Fact]
+        public void Storage_AFailedPromptIsRetriedWithOneDeviceInPlay()
+        {
+            game = TestGame.Start();
+            StorageHandler.failedToSelectDevice = true;
+            StorageHandler.SaveGame(6, 80, game);
+            game.Frame();
+            StorageHandler.SaveGame(6, 80, game);
+
+            Assert.Equal("6\n80\n", game.SavedFile(StorageHandler.fileName_game));
+            Assert.Single(game.Components.OfType<EasyStorage.SharedSaveDevice>());
+        }
+
+        [Fact]
         public void Pause_WhenTheControllerIsDisconnectedButNotWhenThereIsNone()
         {
             game = TestGame.Start();
