@@ -293,10 +293,10 @@ namespace Pong
             //shoot as enemy
             protected void shootAI()
             {
-                // Random.Next excludes its upper bound, so the last row and last column are never
-                // chosen; with a single row or column, index 0 is always picked.
-                int row = rand.Next(0, enemyShips.GetUpperBound(0));
-                int col = rand.Next(0, enemyShips.GetUpperBound(1));
+                // Random.Next excludes its upper bound, so the lengths let every row and column be
+                // chosen.
+                int row = rand.Next(0, enemyShips.GetLength(0));
+                int col = rand.Next(0, enemyShips.GetLength(1));
 
                 int counter = 0;
                 int checkInitialSearch = 20;
@@ -304,8 +304,8 @@ namespace Pong
                 //there might be some other that i sin the array
                 while (enemyShips[row, col] == null || enemyShips[row, col].Bullet != null)
                 {
-                    row = rand.Next(0, enemyShips.GetUpperBound(0));
-                    col = rand.Next(0, enemyShips.GetUpperBound(1));
+                    row = rand.Next(0, enemyShips.GetLength(0));
+                    col = rand.Next(0, enemyShips.GetLength(1));
                     counter++;
                     // After 21 failed picks no shot is fired and the interval shrinks by 0.1s, but
                     // never below 0.2s, e.g. 0.8 becomes 0.7.
@@ -318,8 +318,8 @@ namespace Pong
                 }
 
                 // After the loop gives up, the last pick may still be a ship with a live bullet,
-                // and Shoot is called on it anyway.
-                if (enemyShips[row, col] != null)
+                // which is left to fly.
+                if (enemyShips[row, col] != null && enemyShips[row, col].Bullet == null)
                 {
                     enemyShips[row, col].Shoot();
                 }

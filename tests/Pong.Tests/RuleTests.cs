@@ -167,6 +167,19 @@ namespace Pong.Tests
         }
 
         [Fact]
+        public void EnemyBlock_ShootsFromTheLastRowAndColumn()
+        {
+            game = TestGame.Start();
+            EnemyLogicClass logic = new EnemyLogicClass(game);
+            EnemyShip Ship() => new EnemyShip(game, new Vector2(300, 60), new Rectangle(0, 0, 45, 45), 1, 1);
+            EnemyShip[,] ships = { { null, Ship() }, { Ship(), Ship() } };
+            logic.Ships = ships;
+            At(1);
+            logic.update();
+            Assert.Contains(ships.Cast<EnemyShip>(), e => e != null && e.Bullet != null);
+        }
+
+        [Fact]
         public void EnemyShots_CostALifeAndFreezeTheShipOrDamageAWall()
         {
             game = TestGame.Start();
