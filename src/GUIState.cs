@@ -273,8 +273,8 @@ namespace Pong
             // Background
             game.spriteBatch.Draw(m_backgroundTexture, new Vector2(0, 0), new Rectangle(0, 0, MainGame.SCREEN_WIDTH, MainGame.SCREEN_HEIGHT), Color.White);
 
-			Color standardColor = new Color( new Vector4(90, 101, 117, 0.7f));
-			Color highlightColor = new Color( new Vector4(0, 185, 250, 0.30f));
+			Color standardColor = new Color( new Vector4(90 / 255f, 101 / 255f, 117 / 255f, 0.7f));
+			Color highlightColor = new Color( new Vector4(0, 185 / 255f, 250 / 255f, 0.30f));
 
             for (int i = 0; i < buttons.Count<GUIButton>(); i++)
 			{

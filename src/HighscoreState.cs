@@ -86,9 +86,8 @@ namespace Pong
             //draw the background - high score screen.
             game.spriteBatch.Draw(m_backgroundTexture, Vector2.Zero, Color.White);
 
-            // These channels are greater than 1, so red, green and blue are clamped to full and
-            // only the alpha of 0.7 affects the colour.
-            Color color = new Color(new Vector4(90, 101, 117, 0.7f));
+            // Vector4 channels run from 0 to 1, so the byte values are divided by 255.
+            Color color = new Color(new Vector4(90 / 255f, 101 / 255f, 117 / 255f, 0.7f));
             game.spriteBatch.DrawString(font, "HIGHSCORES" +
             "\n\n\n 1. " + scores[0] +
             "\n\n2. " + scores[1] +
