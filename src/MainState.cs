@@ -593,6 +593,7 @@ namespace Pong
                     if(epicenter != Vector2.Zero)
                     {
                         bulletIndex = i;
+                        m_bullets[i] = null;
                         enemyExplosion(epicenter);
                         score += 5;
                     }
