@@ -86,11 +86,11 @@ namespace Pong
         public static void PlayShuffleSongs()
         {
            
-            // The cue fetched here is new and so never already playing, so this always plays it
-            // and turns looping on, replacing any earlier cue reference without stopping it.
-            shuffleCue = soundBank.GetCue("ShuffleMusicCue");
-            if (shuffleCue.IsPlaying == false)
+            // A shuffle cue that is already playing is kept; otherwise a fresh one is fetched,
+            // played and looped.
+            if (shuffleCue.Name != "ShuffleMusicCue" || shuffleCue.IsPlaying == false)
             {
+                shuffleCue = soundBank.GetCue("ShuffleMusicCue");
                 shuffleCue.Play();
                 loop = true;
             }
