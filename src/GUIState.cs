@@ -364,11 +364,11 @@ namespace Pong
                             return;
                         }
 						// The state is not changed, so the menu stays up and shows the saved
-						// notice for the notice lifespan.
-						StorageHandler.SaveGame(MainState.getLevel(), MainState.getScore(),game);
-                        
+						// notice for the notice lifespan; a failed save then sets its own notice.
 						reportInformation = "Game Saved!";
 						timeOfReportNotice = (float)MainGame.gameTime.TotalGameTime.TotalSeconds;
+						StorageHandler.SaveGame(MainState.getLevel(), MainState.getScore(),game);
+                        
 						return;
 					} else if (buttons[selectedIndex].Text.Equals(loadStr)) {
                         if (Guide.IsTrialMode)
