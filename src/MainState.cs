@@ -175,6 +175,13 @@ namespace Pong
 
         public void update()
         {
+            // After a game over the objects stay null until setLevel rebuilds them; the change to
+            // the menu, refused within half a second of the last change, is asked for again.
+            if (m_ball == null)
+            {
+                StateManager.CurrentState = StateManager.GameStates.GUISTATE;
+                return;
+            }
             powerMeter.Update(pongLost);
 
             if (powerMeter.Reward() != PowerMeter.Powerups.NONE)

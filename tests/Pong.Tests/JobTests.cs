@@ -150,6 +150,12 @@ namespace Pong.Tests
             Assert.Equal(new[] { "Restart level", "Purchase Game", "Controls & Credits", "High Scores", "Exit To Menu" }, Menu.Rows);
             Assert.Equal("Game Over!", Menu.Report);
             Assert.Equal("90\n70\n40\n20\n10\n", game.SavedFile(StorageHandler.fileScoresName));
+
+            game.Hold(1, Keys.Enter);
+            game.Lives = 0;
+            game.Wait(1);
+            Assert.Equal(States.GUISTATE, StateManager.CurrentState);
+            Assert.Equal("Restart level", Menu.Rows[0]);
         }
 
         [Fact]
@@ -210,8 +216,11 @@ namespace Pong.Tests
             game.Press(Keys.Escape);
             game.Press(Keys.Down);
             game.Press(Keys.Down);
+            StorageHandler.failedToSelectDevice = true;
             game.Press(Keys.Enter);
+            Assert.Equal("Please try saving again", Menu.Report);
 
+            game.Press(Keys.Enter);
             Assert.Equal("1\n35\n", game.SavedFile(StorageHandler.fileName_game));
             Assert.Equal("Game Saved!", Menu.Report);
         }
