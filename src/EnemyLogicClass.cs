@@ -246,8 +246,6 @@ namespace Pong
 
             protected int getLowestRow()
             {
-                new Vector2(-1, -1);         // set to invalid position by default
-
                 int row = -1;
 
                 // locate the bottom-left alien

@@ -107,7 +107,7 @@ namespace Pong
         public static RangedVector4 FromColors( Color min , Color max)
         {
             Vector4 minVec = Vector4.Zero;
-            minVec.X = (float)min.R / 255; ;
+            minVec.X = (float)min.R / 255;
             minVec.Y = (float)min.G / 255;
             minVec.Z = (float)min.B / 255;
             minVec.W = (float)min.A / 255;
