@@ -13,7 +13,7 @@ namespace Pong
     {
         protected Texture2D m_backgroundTexture;
         protected SpriteFont font;
-        protected static string Str = "Purchase Information:\n\n" 
+        protected static string purchaseStr = "Purchase Information:\n\n" 
                                         + "Thank you for playing the trial version\n"
                                         + "of this game.The trial version is limited\n"
                                         + "to levels 3 through 7. Highscores are\n"
@@ -37,11 +37,11 @@ namespace Pong
 
         public void Draw()
         {
-            game.spriteBatch.Draw(m_backgroundTexture, Vector2.Zero, Microsoft.Xna.Framework.Color.White);
+            game.spriteBatch.Draw(m_backgroundTexture, Vector2.Zero, Color.White);
             // Vector4 components above 1 are clamped, so the RGB channels saturate to white and
             // only the 0.7 alpha has an effect.
-            Microsoft.Xna.Framework.Color me = new Microsoft.Xna.Framework.Color(new Vector4(90.0f, 101.0f, 117.0f, (0.7f)));
-            game.spriteBatch.DrawString(font, Str, new Vector2(150, 140), me);
+            Color color = new Color(new Vector4(90.0f, 101.0f, 117.0f, 0.7f));
+            game.spriteBatch.DrawString(font, purchaseStr, new Vector2(150, 140), color);
         }
 
         public void update()
