@@ -39,8 +39,8 @@ namespace Pong
 
         public void Draw()
         {
-            // Stretched to the fixed 800x600 back buffer set up in MainGame.
-            game.spriteBatch.Draw(background, new Microsoft.Xna.Framework.Rectangle(0, 0, 800, 600), Microsoft.Xna.Framework.Color.White);
+            // Stretched to the back buffer size set up in MainGame.
+            game.spriteBatch.Draw(background, new Microsoft.Xna.Framework.Rectangle(0, 0, MainGame.SCREEN_WIDTH, MainGame.SCREEN_HEIGHT), Microsoft.Xna.Framework.Color.White);
         }
     }
 }

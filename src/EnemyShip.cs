@@ -128,7 +128,7 @@ namespace Pong
         /// </summary>
         public bool checkPlayerBulletCollision(Rectangle playerRect)
         {
-            Microsoft.Xna.Framework.Rectangle bullRect;
+            Rectangle bullRect;
             if (m_bullet != null)
             {
                 bullRect = new Rectangle((int)m_bullet.Position.X, (int)m_bullet.Position.Y, m_bullet.Rect.Width, m_bullet.Rect.Height);

@@ -41,7 +41,7 @@ namespace Pong
 
         public void Draw()
         {
-            game.spriteBatch.Draw(m_backgroundTex, new Rectangle(0, 0, (int)MainGame.SCREEN_WIDTH, (int)MainGame.SCREEN_HEIGHT), Color.Red);
+            game.spriteBatch.Draw(m_backgroundTex, new Rectangle(0, 0, MainGame.SCREEN_WIDTH, MainGame.SCREEN_HEIGHT), Color.Red);
             game.spriteBatch.DrawString(m_storyFont, displayedText, new Vector2(150, 140), Color.White);
         }
 
