@@ -301,10 +301,9 @@ namespace Pong
 
         public void update()
         {
-            TimeSpan gameTimeHold = MainGame.gameTime.TotalGameTime;
             // The notice is cleared once it is older than reportNoticeLifeSpan, which is 3
             // seconds.
-            if( gameTimeHold.TotalSeconds - timeOfReportNotice > reportNoticeLifeSpan )
+            if( MainGame.gameTime.TotalGameTime.TotalSeconds - timeOfReportNotice > reportNoticeLifeSpan )
             {
                 reportInformation = "";
             }

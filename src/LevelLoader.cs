@@ -48,10 +48,9 @@ namespace Pong
         public static Level CurrentLevel = null;
         public static bool LoadLevel(MainGame game, int levelNumber)
         {
-            string fileName = "";
             // Levels are text files named by number under Content/Levels; a missing file returns
             // false and leaves CurrentLevel unchanged.
-            fileName = string.Format("Levels/{0}.txt", levelNumber);
+            string fileName = string.Format("Levels/{0}.txt", levelNumber);
 
             //make platform independent file path
 
