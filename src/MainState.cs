@@ -486,17 +486,17 @@ namespace Pong
                 double blinkTime = m_TotalSeconds * 360;
 
                 double rads = (MathHelper.ToRadians((float)blinkTime));
-                float cos = (float)Math.Sin(rads);
+                float fadeColor = (float)Math.Sin(rads);
                 //Convert it to positive range 
-                cos = (cos + 1) / 2;
+                fadeColor = (fadeColor + 1) / 2;
 
                 if (powerMeter.Reward() == PowerMeter.Powerups.NONE)
                 {
-                    spriteColor = new Vector3(1f, cos, cos);
+                    spriteColor = new Vector3(1f, fadeColor, fadeColor);
                 }
                 else
                 {
-                    spriteColor = new Vector3(cos, cos, 1f);
+                    spriteColor = new Vector3(fadeColor, fadeColor, 1f);
                 }
                 
                 tintedColor = new Color(spriteColor);
@@ -584,7 +584,6 @@ namespace Pong
 
         protected void bulletEnemyCollisionDetection()
         {
-            int bulletIndex = -1;
             for (int i = 0; i < m_bullets.Count(); i++)
             {
                 Bullet b = m_bullets[i];
@@ -599,18 +598,12 @@ namespace Pong
                     // exactly the origin would not count.
                     if(epicenter != Vector2.Zero)
                     {
-                        bulletIndex = i;
                         m_bullets[i] = null;
                         enemyExplosion(epicenter);
                         score += 5;
                     }
                     
                 }
-            }
-
-            if (bulletIndex > -1)
-            {
-                m_bullets[bulletIndex] = null;
             }
         }
 
