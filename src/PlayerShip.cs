@@ -15,7 +15,7 @@ namespace Pong
     {
 
         protected const double m_AnimFrameDelay = 0.1;
-        protected int mball_AnimFrameNum;
+        protected int mship_AnimFrameNum;
         protected double m_AnimFrameElapsed;
         private int health = 3;
 
@@ -53,14 +53,14 @@ namespace Pong
                 int spriteNum = 14;
 
                  // At 0.1 s per frame the 14-frame loop takes 1.4 s.
-                 mball_AnimFrameNum = (mball_AnimFrameNum + 1) % spriteNum;
+                 mship_AnimFrameNum = (mship_AnimFrameNum + 1) % spriteNum;
 
                 // reset the timer
                 m_AnimFrameElapsed = 0;
             }
             // The frame width is fixed at 35, so frame 5 begins at x = 175; the sheet must be at
             // least 490 pixels wide.
-            m_rect = new Rectangle(mball_AnimFrameNum * 35, 0, 35, ((Texture2D)m_visual).Height);
+            m_rect = new Rectangle(mship_AnimFrameNum * 35, 0, 35, ((Texture2D)m_visual).Height);
 
         }
 
