@@ -28,8 +28,8 @@ namespace Pong
         protected int m_textureWidth = 85;
         protected int m_textureHeight = 20;
         protected float m_timeOfLastGrowth;
-        protected float m_growthRate = 1;
-        protected int m_growthInterval = 5;
+        protected float m_growthInterval = 1;
+        protected int m_growthRate = 5;
         protected int m_power;
         protected bool full = false;
         protected float m_timeOfLastPowerup = 0;
@@ -118,9 +118,9 @@ namespace Pong
             else
             {
                 //slowly increases power over time
-                if (MainGame.gameTime.TotalGameTime.TotalSeconds - m_timeOfLastGrowth > m_growthRate)
+                if (MainGame.gameTime.TotalGameTime.TotalSeconds - m_timeOfLastGrowth > m_growthInterval)
                 {
-                    m_power += m_growthInterval;
+                    m_power += m_growthRate;
                     m_timeOfLastGrowth = (float)MainGame.gameTime.TotalGameTime.TotalSeconds;
                 }
             }
